@@ -1,0 +1,11 @@
+namespace VallaLio.Seed.Logging
+{
+    public interface ILoggerProvider
+    {
+        #region Methods
+
+        ILogger Create(string loggerName);
+
+        #endregion Methods
+    }
+}
