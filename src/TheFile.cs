@@ -90,7 +90,7 @@ namespace VallaLio.Seed.Logging.SimpleFile
                     }
 
                     // Открытие существующего или создание нового файла
-                    this.ostrm = new FileStream(dir + "\\Log-" + DateTime.UtcNow.ToString("yyyy-MM-dd") + "-" + name + ".txt", FileMode.Append, FileAccess.Write);
+                    this.ostrm = new FileStream(Path.Combine(dir, "Log-" + DateTime.UtcNow.ToString("yyyy-MM-dd") + "-" + name + ".txt"), FileMode.Append, FileAccess.Write);
                     // The date in the name is fixed when the file is opened; a long-lived writer
                     // keeps writing to that day's file.
                     logWriter = new StreamWriter(ostrm);
