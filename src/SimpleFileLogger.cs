@@ -61,7 +61,7 @@ namespace VallaLio.Seed.Logging.SimpleFile
         {
             // Set before writing so the Stop line shows this end time instead of the write
             // timestamp.
-            process.EndOn = DateTimeOffset.Now;
+            process.EndOn = DateTimeOffset.UtcNow;
             LogWrite(TraceEventType.Stop, text: null, process: process, data: data);
         }
 
@@ -103,8 +103,8 @@ namespace VallaLio.Seed.Logging.SimpleFile
         {
             string UserName = System.Environment.UserName;
             int ManagedThreadId = System.Environment.CurrentManagedThreadId;
-            // UTC, while EndProcess stamps EndOn in local time; both are printed with the "s"
-            // format, which drops the offset.
+            // UTC, like a process's BeginOn and EndOn; all are printed with the "s" format, which
+            // drops the offset.
             DateTimeOffset now = DateTimeOffset.UtcNow;
             string X;
             switch (level)

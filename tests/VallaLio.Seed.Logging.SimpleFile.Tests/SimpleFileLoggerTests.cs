@@ -51,7 +51,20 @@ namespace VallaLio.Seed.Logging.SimpleFile.Tests
             DeleteLog("Process");
             ILogger logger = new SimpleFileLoggerProvider().Create("Process");
             LogProcess process = logger.BeginProcess("Import");
-            logger.EndProcess(process);
+            // A local zone other than UTC must not leak into the Stop line's E:.
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                logger.EndProcess(process);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+
             logger.EndProcess(logger.BeginProcess(MethodBase.GetCurrentMethod()));
 
             string[] lines = ReadLog("Process");
@@ -65,6 +78,8 @@ namespace VallaLio.Seed.Logging.SimpleFile.Tests
             Assert.Equal(process.Id.ToString(), stop[4]);
             Assert.StartsWith("B:", stop[5]);
             Assert.StartsWith("E:", stop[6]);
+            TimeSpan endToStamp = DateTime.Parse(stop[6].Substring(2)) - DateTime.Parse(stop[0]);
+            Assert.True(Math.Abs(endToStamp.TotalSeconds) <= 1, stop[6] + " is not the line's stamp " + stop[0]);
             Assert.Matches(@"^L: +\d\d\.\d{3}s$", stop[7]);
             Assert.Equal("SimpleFileLoggerTests.Process".PadRight(32, '>'), lines[2].Split('|')[3]);
         }
