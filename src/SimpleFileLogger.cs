@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 
 namespace VallaLio.Seed.Logging.SimpleFile
 {
-    public class SimpleFileLogger : ILogger
+    public class SimpleFileLogger : ILogger, IDisposable
     {
         #region Fields
 
@@ -55,6 +55,14 @@ namespace VallaLio.Seed.Logging.SimpleFile
             LogProcess result = new LogProcess(method, args, parent);
             LogWrite(TraceEventType.Start, text: null, process: result, data: args);
             return result;
+        }
+
+        /// <summary>
+        /// Closes this name's file; a later entry with the name opens it again.
+        /// </summary>
+        public void Dispose()
+        {
+            TheFile.Close(name);
         }
 
         public void EndProcess(LogProcess process, IDictionary<string, string> data = null)
@@ -121,8 +129,8 @@ namespace VallaLio.Seed.Logging.SimpleFile
                     break;
                 default:
                     // Text is padded to 256 chars so the trailing "|" lines up; a null message
-                    // throws here.
-                    X = text.PadRight(256) + "|";
+                    // is written as empty text.
+                    X = (text ?? "").PadRight(256) + "|";
                     break;
             }
             // Line layout: timestamp|level padded to 12|thread id padded to 3|body.

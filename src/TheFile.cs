@@ -63,6 +63,15 @@ namespace VallaLio.Seed.Logging.SimpleFile
             }
         }
 
+        public static void Close(string name)
+        {
+            lock (LockObject)
+            {
+                // The next write with this name opens the file again.
+                Files.FirstOrDefault(r => r.Name.Equals(name, System.StringComparison.InvariantCultureIgnoreCase))?.Dispose();
+            }
+        }
+
         public void Dispose()
         {
             lock (LockObject)

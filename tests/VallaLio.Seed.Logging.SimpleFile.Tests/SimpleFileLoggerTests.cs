@@ -96,6 +96,13 @@ namespace VallaLio.Seed.Logging.SimpleFile.Tests
             upper.Info("First");
             lower.Info("Second");
             Assert.Equal(2, ReadLog("Orders").Length);
+
+            // Disposing a blank-named logger lets go of its file, so nothing else holds it open.
+            var blank = (SimpleFileLogger)provider.Create(" ");
+            blank.Info("Once");
+            blank.Dispose();
+            new FileStream(LogPath(blank.GetName()), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            File.Delete(LogPath(blank.GetName()));
         }
 
         private static void DeleteLog(string name)
