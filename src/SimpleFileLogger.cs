@@ -109,32 +109,30 @@ namespace VallaLio.Seed.Logging.SimpleFile
 
         private void LogWrite(TraceEventType level, string text, LogProcess process = null, IDictionary<string, string> data = null)
         {
-            string UserName = System.Environment.UserName;
-            int ManagedThreadId = System.Environment.CurrentManagedThreadId;
             // UTC, like a process's BeginOn and EndOn; all are printed with the "s" format, which
             // drops the offset.
             DateTimeOffset now = DateTimeOffset.UtcNow;
-            string X;
+            string body;
             switch (level)
             {
                 case TraceEventType.Start:
                     // Process names are right-padded with '>' to 32 chars; without a process, text
                     // must be non-null or PadRight throws.
-                    X = process != null ? string.Format("{0}|{1}|", process.Name.PadRight(32, '>'), process.Id) : text.PadRight(256) + "|";
+                    body = process != null ? string.Format("{0}|{1}|", process.Name.PadRight(32, '>'), process.Id) : text.PadRight(256) + "|";
                     break;
                 case TraceEventType.Stop:
                     // Lap is divided by 1000 and shown in seconds, e.g. a Lap of 1500 prints as
                     // 01.500s, left-padded to 8 chars.
-                    X = process != null ? string.Format("{0}|{1}|B:{2}|E:{3}|L:{4}|", process.Name.PadLeft(32, '<'), process.Id, process.BeginOn.ToString("s"), (process.EndOn ?? now).ToString("s"), (process.Lap / 1000.0d).ToString("0,0.000s").PadLeft(8)) : text.PadRight(256) + "|";
+                    body = process != null ? string.Format("{0}|{1}|B:{2}|E:{3}|L:{4}|", process.Name.PadLeft(32, '<'), process.Id, process.BeginOn.ToString("s"), (process.EndOn ?? now).ToString("s"), (process.Lap / 1000.0d).ToString("0,0.000s").PadLeft(8)) : text.PadRight(256) + "|";
                     break;
                 default:
                     // Text is padded to 256 chars so the trailing "|" lines up; a null message
                     // is written as empty text.
-                    X = (text ?? "").PadRight(256) + "|";
+                    body = (text ?? "").PadRight(256) + "|";
                     break;
             }
             // Line layout: timestamp|level padded to 12|thread id padded to 3|body.
-            var logMsg = now.ToString("s") + "|" + level.ToString().PadRight(12) + "|" + ManagedThreadId.ToString().PadLeft(3) + "|" + X;
+            var logMsg = now.ToString("s") + "|" + level.ToString().PadRight(12) + "|" + Environment.CurrentManagedThreadId.ToString().PadLeft(3) + "|" + body;
             if (data != null)
             {
                 // Extra data goes on its own line as a JSON object after the entry.
