@@ -16,7 +16,7 @@ namespace VallaLio.Seed.Logging.SimpleFile
         #region Fields
 
         private static readonly object SyncRoot = new object();
-        private static ConcurrentBag<SimpleFileLogger> logger = new ConcurrentBag<SimpleFileLogger>();
+        private static ConcurrentBag<SimpleFileLogger> loggers = new ConcurrentBag<SimpleFileLogger>();
 
         #endregion Fields
 
@@ -33,11 +33,11 @@ namespace VallaLio.Seed.Logging.SimpleFile
             {
                 // Names match case-insensitively, so "Orders" and "orders" return the same logger
                 // instance.
-                var result = logger.FirstOrDefault(r => r.GetName().Equals(loggerName, System.StringComparison.InvariantCultureIgnoreCase));
+                var result = loggers.FirstOrDefault(r => r.GetName().Equals(loggerName, System.StringComparison.InvariantCultureIgnoreCase));
                 if (result == null)
                 {
                     result = new SimpleFileLogger(loggerName);
-                    logger.Add(result);
+                    loggers.Add(result);
                 }
 
                 return result;

@@ -23,7 +23,7 @@ namespace VallaLio.Seed.Logging.SimpleFile
 
         private StreamWriter logWriter = null;
 
-        private FileStream ostrm = null;
+        private FileStream logStream = null;
         #endregion Fields
 
         #region Constructors
@@ -78,10 +78,10 @@ namespace VallaLio.Seed.Logging.SimpleFile
             {
                 Files.Remove(this);
                 logWriter?.Close();
-                ostrm?.Close();
+                logStream?.Close();
 
                 logWriter = null;
-                ostrm = null;
+                logStream = null;
             }
         }
 
@@ -99,15 +99,15 @@ namespace VallaLio.Seed.Logging.SimpleFile
                     }
 
                     // Открытие существующего или создание нового файла
-                    this.ostrm = new FileStream(Path.Combine(dir, "Log-" + DateTime.UtcNow.ToString("yyyy-MM-dd") + "-" + name + ".txt"), FileMode.Append, FileAccess.Write);
+                    this.logStream = new FileStream(Path.Combine(dir, "Log-" + DateTime.UtcNow.ToString("yyyy-MM-dd") + "-" + name + ".txt"), FileMode.Append, FileAccess.Write);
                     // The date in the name is fixed when the file is opened; a long-lived writer
                     // keeps writing to that day's file.
-                    logWriter = new StreamWriter(ostrm);
+                    logWriter = new StreamWriter(logStream);
                 }
                 catch
                 {
                     logWriter = null;
-                    ostrm = null;
+                    logStream = null;
                     // Rethrows before Files.Add, so a failed open is never cached and the next
                     // write tries again.
                     throw;
